@@ -87,6 +87,11 @@ namespace UnityEngine
             return found;
         }
 
+        public static GameObject Find(string name)
+        {
+            return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+        }
+
         public static GameObject FindWithTag(string tag)
         {
             return FindGameObjectsWithTag(tag).FirstOrDefault();
