@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -21,7 +22,7 @@ public class GameTests
     public GameTests()
     {
         Engine.output = printed.Add;
-        Random.InitState(3);
+        UnityEngine.Random.InitState(3);
         Host.Start();
     }
 
@@ -117,5 +118,274 @@ public class GameTests
         Assert.Equal(1f, Twilight.y);
         string[] lineup = GameObject.FindGameObjectsWithTag("LinePone").Select(p => p.GetComponent<SpriteRenderer>().sprite.name).ToArray();
         Assert.Equal(characters.Take(7).OrderBy(c => c), lineup.OrderBy(c => c));
+    }
+    // Job 3
+    [Fact]
+    public void ArrowsAndWasdWalkAndTurnHerButNotDuringDialogue()
+    {
+        Play(ToRoom);
+        Transform sprite = GameObject.Find("TwilightSprite").transform;
+        Play("rightarrow 0.5");
+        Assert.Equal(-3f, Twilight.x, 3);
+        Assert.Equal(90f, sprite.localEulerAngles.z);
+        Play("a 0.5");
+        Assert.Equal(-5f, Twilight.x, 3);
+        Assert.Equal(270f, sprite.localEulerAngles.z);
+        Play("w");
+        Assert.Equal(1.08f, Twilight.y, 3);
+        Assert.Equal(180f, sprite.localEulerAngles.z);
+        Play("z; rightarrow 0.5; s 0.5");
+        Assert.Equal(-5f, Twilight.x, 3);
+        Assert.Equal(1.08f, Twilight.y, 3);
+        Assert.Equal(180f, sprite.localEulerAngles.z);
+    }
+
+    // Job 4
+    [Fact]
+    public void ZOnEachRoomObjectShowsItsHintPages()
+    {
+        Play(ToRoom);
+        string[] firstPages = { "(The door is locked.)", "(There's a book", "(Inside the dresser", "(It's a horse's head.)", "x log shot!", "(You see yourself!)", "z log interacted!", "(You can't climb the ladder", "(It looks like your bed" };
+        Play("leftarrow 0.5; uparrow");
+        foreach (string firstPage in firstPages)
+        {
+            if (firstPage.StartsWith("("))
+            {
+                List<string> hint = Play(TwoPages + "; rightarrow 0.5; uparrow");
+                Assert.Equal(2, Texts(hint).Length);
+                Assert.StartsWith(firstPage, Texts(hint)[0]);
+                Assert.Equal("sprite Portrait: hint", hint[0]);
+            }
+            else
+            {
+                Assert.Equal(new[] { firstPage.Substring(2) }, Play(firstPage[0] + "; wait 1; rightarrow 0.5; uparrow"));
+            }
+        }
+    }
+
+    // Job 4: the ponies are out of reach from where she starts, the book is behind her, and the left is empty.
+    [Fact]
+    public void ZWithNothingInReachDoesNothing()
+    {
+        Play(ToRoom);
+        Assert.Empty(Play("z; wait 1; x; wait 1; leftarrow; z; wait 1"));
+    }
+
+    // Job 5
+    [Fact]
+    public void FriendsSpeakTrueLinesAndFakesFalseOnes()
+    {
+        Play(ToRoom);
+        bool[] fakes = Fakes;
+        int[] characterIDs = Field<int[]>(Lineup, "characterIDs");
+        int fake = Array.IndexOf(fakes, true);
+        Assert.True(fake >= 0);
+        foreach (int i in new[] { Array.IndexOf(fakes, false), fake })
+        {
+            List<string> said = Play(ToPony(i) + "; z; wait 1; z; wait 1; " + FromPony(i));
+            Assert.Contains("sprite Portrait: " + characters[characterIDs[i]], said);
+            Assert.Contains(Texts(said).Single(), Words(characterIDs[i], fakes[i] ? 1 : 0));
+        }
+
+        while (Lineup.GetTwiSolved())
+        {
+            Lineup.ResetLineup(7);
+        }
+        List<string> twilight = Play(ToPony(7) + "; z; wait 1; z; wait 1");
+        Assert.Contains("sprite Portrait: twilight", twilight);
+        Assert.Contains(Texts(twilight).Single(), Words(7, 1));
+    }
+
+    // Job 6
+    [Fact]
+    public void MagicCrumblesAFakeAndABleedingFriendRestartsLevelOne()
+    {
+        Play(ToRoom);
+        int fake = Array.IndexOf(Fakes, true);
+        int friend = Array.IndexOf(Fakes, false);
+        List<string> dispelled = Play(ToPony(fake) + "; x; wait 0.4");
+        Assert.Equal(new Color(0.6f, 0.3f, 0.9f, 1f), GameObject.Find("FrontDrop").GetComponent<SpriteRenderer>().color);
+        dispelled.AddRange(Play("wait 2"));
+        Assert.Equal(new[] { "sound magic", "sprite LinePone" + (fake + 1) + ": crumble", "sound crumble" }, dispelled);
+        Assert.False(GameObject.Find("LinePone" + (fake + 1)).GetComponent<BoxCollider2D>().enabled);
+        Assert.Empty(Play("z; wait 1"));
+
+        List<string> bled = Play(FromPony(fake) + "; " + ToPony(friend) + "; x; wait 2.8");
+        Assert.Equal(new[] { "sound magic", "sprite LinePone" + (friend + 1) + ": blood", "sound blood" }, bled);
+        AudioSource music = GameObject.Find("Music").GetComponent<AudioSource>();
+        Assert.False(music.isPlaying);
+        List<string> restart = Play("wait 2");
+        Assert.Equal("music base", restart[0]);
+        Assert.Equal(7, restart.Count(l => l.StartsWith("sprite LinePone")));
+        Assert.Equal("text LevelNumber: 1", restart.Last());
+        Assert.Equal(-5f, Twilight.x);
+
+        while (Lineup.GetTwiSolved())
+        {
+            Lineup.ResetLineup(7);
+        }
+        List<string> bounced = Play(ToPony(7) + "; x; wait 3; z; wait 1");
+        Assert.Equal("sound magic", bounced[0]);
+        Assert.Contains(Texts(bounced).Single(), Words(7, 0));
+        Assert.DoesNotContain(bounced, l => l.StartsWith("sprite FakeTwilight") || l.StartsWith("sound blood"));
+        Assert.False(Lineup.GetTwiSolved());
+    }
+
+    // Job 7
+    [Fact]
+    public void TheMirrorDispelsAFakeTwilightElseHitsHerself()
+    {
+        Play(ToRoom);
+        List<string> hit = Play("rightarrow 2; uparrow; x; wait 8");
+        Assert.Contains("sprite TwilightSprite: blood", hit);
+        Assert.Equal(new[] { "sprite TwilightSprite: twilight", "music base" }, hit.SkipWhile(l => !l.EndsWith(": twilight")).Take(2));
+        Assert.Equal("text LevelNumber: 1", hit.Last());
+
+        while (Lineup.GetTwiSolved())
+        {
+            Lineup.ResetLineup(7);
+        }
+        List<string> reflected = Play("rightarrow 2; uparrow; x; wait 2");
+        Assert.Equal(new[] { "sound magic", "sound crumble", "sprite FakeTwilight: crumble" }, reflected);
+        Assert.True(Lineup.GetTwiSolved());
+    }
+
+    // Dispels every fake on this level (the fake Twilight through the mirror) and goes through the door.
+    private List<string> ClearLevel(string afterDoor)
+    {
+        List<string> lines = new List<string>();
+        bool[] fakes = Fakes;
+        for (int i = 0; i < fakes.Length; i++)
+        {
+            if (fakes[i])
+            {
+                lines.AddRange(Play(ToPony(i) + "; x; wait 2.5; " + FromPony(i)));
+            }
+        }
+        if (!Lineup.GetTwiSolved())
+        {
+            lines.AddRange(Play("rightarrow 2; uparrow; x; wait 2.5; leftarrow 2"));
+        }
+        lines.AddRange(Play("rightarrow 1.5; uparrow; z; " + afterDoor));
+        return lines;
+    }
+
+    // Job 8
+    [Fact]
+    public void TheDoorLeadsUpSevenLevelsToTheGoodEnding()
+    {
+        Play(ToRoom);
+        for (int level = 2; level <= 7; level++)
+        {
+            List<string> door = ClearLevel("wait 6");
+            Assert.Equal("sound whoosh", door.SkipWhile(l => !l.StartsWith("sound whoosh")).First());
+            Assert.Equal("text LevelNumber: " + level, door.Last());
+        }
+        List<string> ending = ClearLevel("wait 25; " + TwoPages + "; z; wait 3");
+        Assert.Contains("show Mage", ending);
+        Assert.Contains("hide Mage", ending);
+        Assert.Contains("music ending", ending);
+        Assert.Equal(3, Texts(ending).Length);
+        Assert.StartsWith("(You've reached the END!)", Texts(ending)[2]);
+        Assert.Equal("scene 0", ending.Last(l => l.StartsWith("scene")));
+    }
+
+    // Job 8
+    [Fact]
+    public void TheDoorUnsolvedGivesTheBadEndingAndLevelOne()
+    {
+        Play(ToRoom);
+        Assert.False(Lineup.Solved());
+        List<string> ending = Play("rightarrow 1.5; uparrow; z; wait 4");
+        Assert.True(GameObject.Find("MainCamera").transform.position.x > 0f);
+        ending.AddRange(Play("wait 15"));
+        Assert.Equal("sound whoosh", ending[0]);
+        Assert.Contains("show DisguisedMage", ending);
+        Assert.Contains("sound blood", ending);
+        Assert.Equal("text LevelNumber: 1", ending.Last());
+        Assert.Equal(0f, GameObject.Find("MainCamera").transform.position.x);
+    }
+
+    // LineupManager.Solved: every fake, and the fake Twilight when there is one.
+    [Fact]
+    public void SolvedNeedsEveryFakeAndAnyFakeTwilightDispelled()
+    {
+        Play(ToRoom);
+        do
+        {
+            Lineup.ResetLineup(7);
+        }
+        while (Lineup.GetTwiSolved() || !Fakes.Contains(true));
+        Assert.False(Lineup.Solved());
+        for (int i = 0; i < 7; i++)
+        {
+            if (Fakes[i])
+            {
+                Lineup.PoneShoot(i);
+            }
+        }
+        Assert.False(Lineup.Solved());
+        Lineup.KillTwi();
+        Assert.True(Lineup.Solved());
+
+        do
+        {
+            Lineup.ResetLineup(1);
+        }
+        while (Fakes.Contains(true));
+        Assert.True(Lineup.Solved());
+    }
+
+    // LineupManager's table: the most fakes a level can draw, and a fake Twilight from level 4 on.
+    [Fact]
+    public void LineupsFollowTheirLevelsTable()
+    {
+        Play(ToRoom);
+        int[] mostFakes = { 1, 1, 2, 2, 3, 4, 5 };
+        for (int level = 1; level <= 7; level++)
+        {
+            int most = 0;
+            bool twilight = false;
+            for (int draw = 0; draw < 300; draw++)
+            {
+                Lineup.ResetLineup(level);
+                most = Math.Max(most, Fakes.Count(f => f));
+                twilight |= !Lineup.GetTwiSolved();
+            }
+            Assert.Equal(mostFakes[level - 1], most);
+            Assert.Equal(level >= 4, twilight);
+        }
+    }
+
+    // Job 9
+    [Fact]
+    public void EscapePausesTimeAndWalkingAndTitleLeavesForTheTitle()
+    {
+        Play(ToRoom);
+        Color highlight = new Color(1f, 0.9f, 0.3f, 1f);
+        List<string> paused = Play("uparrow; z; escape; wait 1; rightarrow 0.5");
+        Assert.Equal(new[] { "sound select", "show PauseCanvas" }, paused.Skip(paused.Count - 2));
+        Assert.Equal(-5f, Twilight.x);
+        Assert.Equal(highlight, GameObject.Find("ResumeButton").GetComponent<Image>().color);
+        Assert.Equal(new[] { "sound dialogue" }, Play("downarrow"));
+        Assert.Equal(highlight, GameObject.Find("TitleButton").GetComponent<Image>().color);
+        Assert.Equal(new[] { "sound select", "hide PauseCanvas", "show NextMarker" }, Play("escape; wait 1"));
+        Play("z; wait 1; z; wait 1");
+        Assert.Equal(new[] { "sound select", "show PauseCanvas", "sound select", "hide PauseCanvas" }, Play("escape; x; wait 1"));
+        Assert.Equal(new[] { "sound select", "show PauseCanvas", "sound select", "hide PauseCanvas" }, Play("escape; z; wait 1"));
+        Assert.Equal(new[] { "sound select", "show PauseCanvas", "sound dialogue", "sound select", "scene 0" }, Play("escape; uparrow; z"));
+    }
+
+    // Job 10
+    [Fact]
+    public void PShowsTheHelpPagesAgain()
+    {
+        Play(ToRoom);
+        List<string> help = Play("p; wait 1; p; wait 1; z; wait 1; z; wait 1; z; wait 1; z; wait 1");
+        Assert.Equal(4, Texts(help).Length);
+        Assert.StartsWith("(You (Twilight) need to destroy", Texts(help)[0]);
+        Assert.Equal("hide DialogueBox", help.Last());
+        Play("rightarrow 0.5");
+        Assert.Equal(-3f, Twilight.x, 3);
     }
 }

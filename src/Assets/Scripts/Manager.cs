@@ -18,6 +18,7 @@ public class Manager : MonoBehaviour
     Vector3 cameraTargetPos;
     GameObject pauseCanvas;
     bool paused;
+    bool pausedInEvent;
     TextMeshProUGUI levelText;
     GameObject controlCanvas;
     int level;
@@ -85,13 +86,14 @@ public class Manager : MonoBehaviour
             soundManager.Select();
             if (paused)
             {
-                SetEvent(false);
+                SetEvent(pausedInEvent);
                 paused = false;
                 pauseCanvas.SetActive(false);
                 Time.timeScale = 1;
             }
             else
             {
+                pausedInEvent = inEvent;
                 SetEvent(true);
                 paused = true;
                 pauseCanvas.SetActive(true);
@@ -104,7 +106,7 @@ public class Manager : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.X))
             {
                 soundManager.Select();
-                SetEvent(false);
+                SetEvent(pausedInEvent);
                 paused = false;
                 pauseCanvas.SetActive(false);
                 Time.timeScale = 1;
@@ -119,7 +121,7 @@ public class Manager : MonoBehaviour
                 }
                 else
                 {
-                    SetEvent(false);
+                    SetEvent(pausedInEvent);
                     paused = false;
                     pauseCanvas.SetActive(false);
                     Time.timeScale = 1;
