@@ -15,6 +15,7 @@ public class GameTests
 {
     // The title, the five intro pages and the four help pages, as the README's example plays them.
     private const string ToRoom = "wait 2; z; wait 5; z; wait 1; z; wait 1; z; wait 1; z; wait 1; z; wait 5; z; wait 1; z; wait 1; z; wait 1; z; wait 1";
+    // Z that opens two pages (or reads the first of three), and Z for each of them.
     private const string TwoPages = "z; wait 1; z; wait 1; z; wait 1";
     private static readonly string[] characters = { "fluttershy", "applejack", "pinkiepie", "rarity", "rainbowdash", "derpy", "doctorhooves", "twilight" };
     private readonly List<string> printed = new List<string>();
@@ -56,12 +57,12 @@ public class GameTests
     // Walks from where the game puts Twilight, (-5, 1), to line position i and faces that pony.
     private static string ToPony(int i)
     {
-        return (i > 0 ? "rightarrow " + 0.5f * i + "; " : "") + "downarrow 0.5";
+        return (i > 0 ? FormattableString.Invariant($"rightarrow {0.5f * i}; ") : "") + "downarrow 0.5";
     }
 
     private static string FromPony(int i)
     {
-        return "uparrow 0.5" + (i > 0 ? "; leftarrow " + 0.5f * i : "");
+        return "uparrow 0.5" + (i > 0 ? FormattableString.Invariant($"; leftarrow {0.5f * i}") : "");
     }
 
     private static string[] Words(int character, int fake)
@@ -281,7 +282,7 @@ public class GameTests
             Assert.Equal("sound whoosh", door.SkipWhile(l => !l.StartsWith("sound whoosh")).First());
             Assert.Equal("text LevelNumber: " + level, door.Last());
         }
-        List<string> ending = ClearLevel("wait 25; " + TwoPages + "; z; wait 3");
+        List<string> ending = ClearLevel("wait 25; " + TwoPages + "; wait 2");
         Assert.Contains("show Mage", ending);
         Assert.Contains("hide Mage", ending);
         Assert.Contains("music ending", ending);
