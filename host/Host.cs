@@ -153,7 +153,7 @@ public static class Host
         made.AddComponent<T>();
         if (typeof(T) == typeof(PonyInteractable))
         {
-            made.AddComponent<SpriteRenderer>().sortingOrder = 2;
+            made.AddComponent<SpriteRenderer>();
         }
         return made;
     }
