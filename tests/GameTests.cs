@@ -76,6 +76,15 @@ public class GameTests
         get { return Field<bool[]>(Lineup, "fakes"); }
     }
 
+    // Draws level 7 lineups until one has a fake Twilight.
+    private static void DrawAFakeTwilight()
+    {
+        while (Lineup.GetTwiSolved())
+        {
+            Lineup.ResetLineup(7);
+        }
+    }
+
     // Job 1
     [Fact]
     public void TitleWaitsThenPlaysTheIntroAndLoadsTheRoom()
@@ -188,10 +197,7 @@ public class GameTests
             Assert.Contains(Texts(said).Single(), Words(characterIDs[i], fakes[i] ? 1 : 0));
         }
 
-        while (Lineup.GetTwiSolved())
-        {
-            Lineup.ResetLineup(7);
-        }
+        DrawAFakeTwilight();
         List<string> twilight = Play(ToPony(7) + "; z; wait 1; z; wait 1");
         Assert.Contains("sprite Portrait: twilight", twilight);
         Assert.Contains(Texts(twilight).Single(), Words(7, 1));
@@ -221,10 +227,7 @@ public class GameTests
         Assert.Equal("text LevelNumber: 1", restart.Last());
         Assert.Equal(-5f, Twilight.x);
 
-        while (Lineup.GetTwiSolved())
-        {
-            Lineup.ResetLineup(7);
-        }
+        DrawAFakeTwilight();
         List<string> bounced = Play(ToPony(7) + "; x; wait 3; z; wait 1");
         Assert.Equal("sound magic", bounced[0]);
         Assert.Contains(Texts(bounced).Single(), Words(7, 0));
@@ -242,10 +245,7 @@ public class GameTests
         Assert.Equal(new[] { "sprite TwilightSprite: twilight", "music base" }, hit.SkipWhile(l => !l.EndsWith(": twilight")).Take(2));
         Assert.Equal("text LevelNumber: 1", hit.Last());
 
-        while (Lineup.GetTwiSolved())
-        {
-            Lineup.ResetLineup(7);
-        }
+        DrawAFakeTwilight();
         List<string> reflected = Play("rightarrow 2; uparrow; x; wait 2");
         Assert.Equal(new[] { "sound magic", "sound crumble", "sprite FakeTwilight: crumble" }, reflected);
         Assert.True(Lineup.GetTwiSolved());
