@@ -46,7 +46,7 @@ public class TwiMovement : MonoBehaviour
 
         spriteTrans.localEulerAngles = tempRot;
 
-        thisBody.MovePosition(thisBody.position + (tempDir * speed * Time.fixedDeltaTime));
+        thisBody.MovePosition(thisBody.position + (tempDir.normalized * speed * Time.fixedDeltaTime));
     }
 
     public void FaceDown()

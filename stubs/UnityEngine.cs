@@ -335,6 +335,16 @@ namespace UnityEngine
             get { return new Vector2(1f, 0f); }
         }
 
+        // The same way with length 1; the zero vector stays zero.
+        public Vector2 normalized
+        {
+            get
+            {
+                float length = (float)Math.Sqrt(x * x + y * y);
+                return length > 0f ? new Vector2(x / length, y / length) : zero;
+            }
+        }
+
         public static Vector2 operator +(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x + b.x, a.y + b.y);

@@ -233,6 +233,15 @@ public class GameTests
         Assert.Contains(Texts(bounced).Single(), Words(7, 0));
         Assert.DoesNotContain(bounced, l => l.StartsWith("sprite FakeTwilight") || l.StartsWith("sound blood"));
         Assert.False(Lineup.GetTwiSolved());
+
+        // A track played while the music still fades out plays on.
+        MusicManager musicManager = GameObject.Find("Music").GetComponent<MusicManager>();
+        musicManager.FadeOut(1f);
+        Play("wait 0.5");
+        musicManager.PlayBase();
+        Play("wait 1.5");
+        Assert.True(music.isPlaying);
+        Assert.Equal(0.9f, music.volume);
     }
 
     // Job 7

@@ -7,6 +7,7 @@ public class MusicManager : MonoBehaviour
     private AudioSource thisSource;
     [SerializeField] private AudioClip[] tracks;
     private bool inEvent;
+    private Coroutine fadeRoutine;
 
     void Start()
     {
@@ -85,6 +86,10 @@ public class MusicManager : MonoBehaviour
 
     private IEnumerator FadeInTrack(int trackNum, float targetVol)
     {
+        if (fadeRoutine != null)
+        {
+            StopCoroutine(fadeRoutine);
+        }
         thisSource.clip = tracks[trackNum];
         thisSource.volume = 0f;
         thisSource.Play();
@@ -109,7 +114,7 @@ public class MusicManager : MonoBehaviour
     {
         if (!inEvent)
         {
-            StartCoroutine(FadingOut(fadeTime));
+            fadeRoutine = StartCoroutine(FadingOut(fadeTime));
         }
     }
 
