@@ -85,7 +85,6 @@ public class GameTests
         }
     }
 
-    // Job 1
     [Fact]
     public void TitleWaitsThenPlaysTheIntroAndLoadsTheRoom()
     {
@@ -106,7 +105,6 @@ public class GameTests
         Assert.Equal("scene 1", intro.Last(l => l.StartsWith("scene")));
     }
 
-    // Job 1
     [Fact]
     public void EscapeOnTheTitleQuits()
     {
@@ -114,7 +112,6 @@ public class GameTests
         Assert.True(Engine.quit);
     }
 
-    // Job 2
     [Fact]
     public void RoomStartsAtLevelOneWithTheHelpPages()
     {
@@ -129,7 +126,6 @@ public class GameTests
         string[] lineup = GameObject.FindGameObjectsWithTag("LinePone").Select(p => p.GetComponent<SpriteRenderer>().sprite.name).ToArray();
         Assert.Equal(characters.Take(7).OrderBy(c => c), lineup.OrderBy(c => c));
     }
-    // Job 3
     [Fact]
     public void ArrowsAndWasdWalkAndTurnHerButNotDuringDialogue()
     {
@@ -150,7 +146,6 @@ public class GameTests
         Assert.Equal(180f, sprite.localEulerAngles.z);
     }
 
-    // Job 4
     [Fact]
     public void ZOnEachRoomObjectShowsItsHintPages()
     {
@@ -173,7 +168,7 @@ public class GameTests
         }
     }
 
-    // Job 4: the ponies are out of reach from where she starts, the book is behind her, and the left is empty.
+    // The ponies are out of reach from where she starts, the book is behind her, and the left is empty.
     [Fact]
     public void ZWithNothingInReachDoesNothing()
     {
@@ -181,7 +176,6 @@ public class GameTests
         Assert.Empty(Play("z; wait 1; x; wait 1; leftarrow; z; wait 1"));
     }
 
-    // Job 5
     [Fact]
     public void FriendsSpeakTrueLinesAndFakesFalseOnes()
     {
@@ -203,7 +197,6 @@ public class GameTests
         Assert.Contains(Texts(twilight).Single(), Words(7, 1));
     }
 
-    // Job 6
     [Fact]
     public void MagicCrumblesAFakeAndABleedingFriendRestartsLevelOne()
     {
@@ -244,7 +237,6 @@ public class GameTests
         Assert.Equal(0.9f, music.volume);
     }
 
-    // Job 7
     [Fact]
     public void TheMirrorDispelsAFakeTwilightElseHitsHerself()
     {
@@ -280,7 +272,6 @@ public class GameTests
         return lines;
     }
 
-    // Job 8
     [Fact]
     public void TheDoorLeadsUpSevenLevelsToTheGoodEnding()
     {
@@ -300,7 +291,6 @@ public class GameTests
         Assert.Equal("scene 0", ending.Last(l => l.StartsWith("scene")));
     }
 
-    // Job 8
     [Fact]
     public void TheDoorUnsolvedGivesTheBadEndingAndLevelOne()
     {
@@ -367,7 +357,6 @@ public class GameTests
         }
     }
 
-    // Job 9
     [Fact]
     public void EscapePausesTimeAndWalkingAndTitleLeavesForTheTitle()
     {
@@ -386,7 +375,6 @@ public class GameTests
         Assert.Equal(new[] { "sound select", "show PauseCanvas", "sound dialogue", "sound select", "scene 0" }, Play("escape; uparrow; z"));
     }
 
-    // Job 10
     [Fact]
     public void PShowsTheHelpPagesAgain()
     {
