@@ -256,8 +256,7 @@ namespace UnityEngine
     {
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
-            float length = (float)Math.Sqrt(direction.x * direction.x + direction.y * direction.y);
-            direction = direction * (1f / length);
+            direction = direction.normalized;
             RaycastHit2D nearest = new RaycastHit2D();
             float nearestDistance = float.MaxValue;
             foreach (GameObject o in Engine.objects.Where(o => o.activeInHierarchy && (layerMask & 1 << o.layer) != 0))
