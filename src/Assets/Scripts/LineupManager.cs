@@ -159,7 +159,7 @@ public class LineupManager : MonoBehaviour
         int iter = 0;
         while (iter < count)
         {
-            int x = Random.Range(0, 7);
+            int x = Random.Range(0, arrLen);
             if (!ret[x])
             {
                 ret[x] = true;
