@@ -126,6 +126,7 @@ public class GameTests
         string[] lineup = GameObject.FindGameObjectsWithTag("LinePone").Select(p => p.GetComponent<SpriteRenderer>().sprite.name).ToArray();
         Assert.Equal(characters.Take(7).OrderBy(c => c), lineup.OrderBy(c => c));
     }
+
     [Fact]
     public void ArrowsAndWasdWalkAndTurnHerButNotDuringDialogue()
     {
@@ -228,7 +229,7 @@ public class GameTests
         Assert.False(Lineup.GetTwiSolved());
 
         // A track played while the music still fades out plays on.
-        MusicManager musicManager = GameObject.Find("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = music.GetComponent<MusicManager>();
         musicManager.FadeOut(1f);
         Play("wait 0.5");
         musicManager.PlayBase();
